@@ -1,0 +1,1 @@
+<%@ Page language="c#" Codebehind="DelOrder.cs" AutoEventWireup="false" Inherits="soaexcel.DelOrder" ContentType="text/html; charset=utf-8" %>

@@ -1,0 +1,9 @@
+<%@ Page language="c#" Codebehind="SOACSharp/SaveOrder.cs" AutoEventWireup="false" Inherits="SOACSharp.SaveOrder" ContentType="text/html; charset=utf-8" %>
+<html>
+<head><title>保存订单</title></head>
+<body>
+<p>订单没有保存，请填写以下内容：</p>
+<ul><%=ErrorMsg%></ul>
+<p><a href="<%=BaseUrl%>OrderList.aspx">返回订单列表</a></p>
+</body>
+</html>
