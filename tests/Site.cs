@@ -27,7 +27,6 @@ namespace soaexcel.Tests{
 		}
 
 		public Site(){
-			File.Delete(Database);
 			int port = FreePort();
 			Url = new Uri("http://127.0.0.1:" + port + "/");
 			ProcessStartInfo start = new ProcessStartInfo("bash", Path.Combine(Root, "start.sh"));
