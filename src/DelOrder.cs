@@ -10,21 +10,27 @@ namespace soaexcel{
 			string ID = Request.QueryString["ID"];
 			if(ID==null)
 				Response.Redirect("Login.aspx", true);
+			// 只接受订单列表页面给出的删除链接
+			if(Request.QueryString["Key"]!=(string)Session["DeleteKey"])
+				Response.Redirect("OrderList.aspx", true);
 			string strConn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + 
 				Server.MapPath("demodata/soademo.mdb");
 			OleDbConnection MyConnection = new OleDbConnection(strConn);
 			MyConnection.Open();
-			OleDbCommand MyCommand = new OleDbCommand();
-			MyCommand.Connection = MyConnection;
-			MyCommand.CommandType = CommandType.Text;
-			string strSQL = "delete * from OrderDetail  where OrderID=?";
-			MyCommand.CommandText = strSQL;
-			MyCommand.Parameters.Add("@ID", OleDbType.Integer).Value = ID;
-			MyCommand.ExecuteNonQuery();
-			strSQL="delete * from OrderMaster  where ID=?";
-			MyCommand.CommandText = strSQL;
-			MyCommand.ExecuteNonQuery();
-			MyConnection.Close();
+			try{
+				OleDbCommand MyCommand = new OleDbCommand();
+				MyCommand.Connection = MyConnection;
+				MyCommand.CommandType = CommandType.Text;
+				string strSQL = "delete * from OrderDetail  where OrderID=?";
+				MyCommand.CommandText = strSQL;
+				MyCommand.Parameters.Add("@ID", OleDbType.Integer).Value = ID;
+				MyCommand.ExecuteNonQuery();
+				strSQL="delete * from OrderMaster  where ID=?";
+				MyCommand.CommandText = strSQL;
+				MyCommand.ExecuteNonQuery();
+			} finally{
+				MyConnection.Close();
+			}
 			// 返回到订单列表页面
 			Response.Redirect("OrderList.aspx", true);
 		}

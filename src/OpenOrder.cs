@@ -70,8 +70,11 @@ namespace soaexcel{
 					excelResCell=excelResSheet.OpenCell("I16");
 					excelResCell.NeedSubmit = true;
 				}
-				else
+				else{
+					myReader.Close();
+					MyConnection.Close();
 					Response.Redirect("Login.aspx", true);	// 没有对应的文档
+				}
 				myReader.Close();
 				
 				// 设置可编辑的单元格

@@ -7,7 +7,7 @@ function onColor(tr){ tr.style.backgroundColor = '#e8f0ff'; }
 function offColor(tr){ tr.style.backgroundColor = ''; }
 function makeSureDelete(id){
 	if(confirm('确定要删除这个订单吗？'))
-		location.href = 'DelOrder.aspx?ID=' + id;
+		location.href = 'DelOrder.aspx?ID=' + id + '&Key=<%= Session["DeleteKey"] %>';
 }
 </script>
 </head>

@@ -62,7 +62,11 @@ namespace soaexcel
 					cCell = cSheet.OpenCell("D18"); cCell.Value = cOleDbDataReader["MakerName"].ToString();
 				}
 				else
+				{
+					cOleDbDataReader.Close();
+					cOleDbConnection.Close();
 					Response.Redirect("Login.aspx" , true);
+				}
 
 				cOleDbDataReader.Close();
 

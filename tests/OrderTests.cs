@@ -95,6 +95,11 @@ namespace soaexcel.Tests{
 			Assert.Equal("打印机", form["销售订单!D9"]);
 			Assert.Equal("20", form["销售订单!H10"]);
 			Assert.Equal("", form["销售订单!C11"]);
+
+			// 明细中数量不是数字：保存失败，订单和已写入的明细都不留下
+			Save(client, "华南商行", "李四", "66", new[]{ "P03", "墨盒", "黑", "个", "3", "22" }, new[]{ "P04", "纸", "", "箱", "五", "20" });
+			Assert.DoesNotContain("华南商行", Site.Get(client, "OrderList.aspx"));
+			Assert.Equal(2, Site.Count("OrderDetail"));
 		}
 
 		[Fact]
@@ -118,6 +123,13 @@ namespace soaexcel.Tests{
 			Assert.Equal("墨盒", form["销售订单!D9"]);
 			Assert.Equal("", form["销售订单!D10"]);
 			Assert.Equal(1, Site.Count("OrderDetail"));
+
+			// 修改失败（数量不是数字）时原来的订单和明细不变
+			Fill(form, "华北公司", "王五", "70", new[]{ "P05", "硒鼓", "", "个", "1", "70" }, new[]{ "P06", "纸", "", "箱", "五", "20" });
+			Site.Post(client, "UpdateOrder.aspx?ID=" + id, form);
+			Assert.Contains("华南商行", Site.Get(client, "OrderList.aspx"));
+			Assert.Equal("墨盒", Site.Inputs(Site.Get(client, "OpenOrder.aspx?ID=" + id))["销售订单!D9"]);
+			Assert.Equal(1, Site.Count("OrderDetail"));
 		}
 
 		[Fact]
@@ -135,7 +147,12 @@ namespace soaexcel.Tests{
 		public void DeleteRemovesTheOrderAndItsLines(){
 			HttpClient client = site.SignedIn();
 			Save(client, "华东贸易", "张三", "100", new[]{ "P01", "打印机", "A4", "台", "2", "50" });
-			HttpResponseMessage response = client.GetAsync("DelOrder.aspx?ID=" + Ids(Site.Get(client, "OrderList.aspx"))[0]).Result;
+			string list = Site.Get(client, "OrderList.aspx");
+			string id = Ids(list)[0];
+			// 不是列表页面给出的删除链接（没有随机码）不删除
+			client.GetAsync("DelOrder.aspx?ID=" + id).Wait();
+			Assert.Contains("华东贸易", Site.Get(client, "OrderList.aspx"));
+			HttpResponseMessage response = client.GetAsync("DelOrder.aspx?ID=" + id + "&Key=" + Regex.Match(list, @"&Key=(\w+)").Groups[1].Value).Result;
 			Assert.EndsWith("/OrderList.aspx", response.RequestMessage.RequestUri.AbsolutePath);
 			Assert.Contains(NoOrders, response.Content.ReadAsStringAsync().Result);
 			Assert.Equal(0, Site.Count("OrderDetail"));

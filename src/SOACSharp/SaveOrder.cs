@@ -53,62 +53,68 @@ namespace SOACSharp{
 			excelReqCell = excelReqSheet.OpenCell("I16");
 			string OrderAmount=excelReqCell.Value;
 			
-			if(ErrorMsg==""){
-				// 书写插入订单SQL语句
-				strSQL="Insert into OrderMaster(OrderNum, OrderDate, " + 
-					"CustName, CustDistrict, MakerName, SalesName, Amount) values(?, ?, ?, ?, 'admin', ?, ?)";
-				MyCommand.CommandText = strSQL;
-				MyCommand.Parameters.Add("@OrderNum", OleDbType.VarWChar).Value = OrderNum ?? "";
-				MyCommand.Parameters.Add("@OrderDate", OleDbType.Date).Value = OrderDate;
-				MyCommand.Parameters.Add("@CustName", OleDbType.VarWChar).Value = CustName ?? "";
-				MyCommand.Parameters.Add("@CustDistrict", OleDbType.VarWChar).Value = CustDistrict ?? "";
-				MyCommand.Parameters.Add("@SalesName", OleDbType.VarWChar).Value = SalesName ?? "";
-				MyCommand.Parameters.Add("@Amount", OleDbType.Double).Value = OrderAmount;
-				MyCommand.ExecuteNonQuery();
-				MyCommand.Parameters.Clear();
+			try{
+				if(ErrorMsg==""){
+					// 订单和明细在同一事务中写入，出错时关闭连接即回滚
+					MyCommand.Transaction = MyConnection.BeginTransaction();
+					// 书写插入订单SQL语句
+					strSQL="Insert into OrderMaster(OrderNum, OrderDate, " + 
+						"CustName, CustDistrict, MakerName, SalesName, Amount) values(?, ?, ?, ?, 'admin', ?, ?)";
+					MyCommand.CommandText = strSQL;
+					MyCommand.Parameters.Add("@OrderNum", OleDbType.VarWChar).Value = OrderNum ?? "";
+					MyCommand.Parameters.Add("@OrderDate", OleDbType.Date).Value = OrderDate;
+					MyCommand.Parameters.Add("@CustName", OleDbType.VarWChar).Value = CustName ?? "";
+					MyCommand.Parameters.Add("@CustDistrict", OleDbType.VarWChar).Value = CustDistrict ?? "";
+					MyCommand.Parameters.Add("@SalesName", OleDbType.VarWChar).Value = SalesName ?? "";
+					MyCommand.Parameters.Add("@Amount", OleDbType.Double).Value = OrderAmount;
+					MyCommand.ExecuteNonQuery();
+					MyCommand.Parameters.Clear();
 				
-				// 书写获取刚新增记录的SQL语句
-				strSQL="select MAX(ID) from OrderMaster";
-				MyCommand.CommandText = strSQL;
-				OleDbDataReader myReader;	
-				myReader=MyCommand.ExecuteReader();
-				string ID="1";
-				if(myReader.Read())
-					ID=((int)myReader[0]).ToString();
-				myReader.Close();
+					// 书写获取刚新增记录的SQL语句
+					strSQL="select @@IDENTITY";
+					MyCommand.CommandText = strSQL;
+					OleDbDataReader myReader;	
+					myReader=MyCommand.ExecuteReader();
+					string ID="1";
+					if(myReader.Read())
+						ID=((int)myReader[0]).ToString();
+					myReader.Close();
 			
-				// 添加明细记录
-				for(int i=0;i<7;i++){
-					string ProductCode=excelReqSheet.OpenCell("C" + (9 + i).ToString()).Value;
-					string ProductName=excelReqSheet.OpenCell("D" + (9 + i).ToString()).Value;
-					string ProductType=excelReqSheet.OpenCell("E" + (9 + i).ToString()).Value;
-					string Unit=excelReqSheet.OpenCell("F" + (9 + i).ToString()).Value;
+					// 添加明细记录
+					for(int i=0;i<7;i++){
+						string ProductCode=excelReqSheet.OpenCell("C" + (9 + i).ToString()).Value;
+						string ProductName=excelReqSheet.OpenCell("D" + (9 + i).ToString()).Value;
+						string ProductType=excelReqSheet.OpenCell("E" + (9 + i).ToString()).Value;
+						string Unit=excelReqSheet.OpenCell("F" + (9 + i).ToString()).Value;
 
-					string Quantity=excelReqSheet.OpenCell("G" + (9 + i).ToString()).Value;
-					string Price=excelReqSheet.OpenCell("H" + (9 + i).ToString()).Value;
-					if(ProductCode!="" && ProductName!="" && Quantity!="" && Price!=""){
-						strSQL="Insert into OrderDetail(OrderID, ProductCode, ProductName, " + 
-							"ProductType, Unit, Quantity, Price) values(?, ?, ?, ?, ?, ?, ? )";
-						MyCommand.CommandText = strSQL;	
-						MyCommand.Parameters.Add("@OrderID", OleDbType.Integer).Value = ID;
-						MyCommand.Parameters.Add("@ProductCode", OleDbType.VarWChar).Value = ProductCode ?? "";
-						MyCommand.Parameters.Add("@ProductName", OleDbType.VarWChar).Value = ProductName ?? "";
-						MyCommand.Parameters.Add("@ProductType", OleDbType.VarWChar).Value = ProductType ?? "";
-						MyCommand.Parameters.Add("@Unit", OleDbType.VarWChar).Value = Unit ?? "";
-						MyCommand.Parameters.Add("@Quantity", OleDbType.Double).Value = Quantity;
-						MyCommand.Parameters.Add("@Price", OleDbType.Double).Value = Price;
-						MyCommand.ExecuteNonQuery();
-						MyCommand.Parameters.Clear();
+						string Quantity=excelReqSheet.OpenCell("G" + (9 + i).ToString()).Value;
+						string Price=excelReqSheet.OpenCell("H" + (9 + i).ToString()).Value;
+						if(ProductCode!="" && ProductName!="" && Quantity!="" && Price!=""){
+							strSQL="Insert into OrderDetail(OrderID, ProductCode, ProductName, " + 
+								"ProductType, Unit, Quantity, Price) values(?, ?, ?, ?, ?, ?, ? )";
+							MyCommand.CommandText = strSQL;	
+							MyCommand.Parameters.Add("@OrderID", OleDbType.Integer).Value = ID;
+							MyCommand.Parameters.Add("@ProductCode", OleDbType.VarWChar).Value = ProductCode ?? "";
+							MyCommand.Parameters.Add("@ProductName", OleDbType.VarWChar).Value = ProductName ?? "";
+							MyCommand.Parameters.Add("@ProductType", OleDbType.VarWChar).Value = ProductType ?? "";
+							MyCommand.Parameters.Add("@Unit", OleDbType.VarWChar).Value = Unit ?? "";
+							MyCommand.Parameters.Add("@Quantity", OleDbType.Double).Value = Quantity;
+							MyCommand.Parameters.Add("@Price", OleDbType.Double).Value = Price;
+							MyCommand.ExecuteNonQuery();
+							MyCommand.Parameters.Clear();
+						}
 					}
-				}
-				// 反馈请求结果
-				excelRequest.ReturnOK();
-			} else
-				// excelRequest.ShowPage很重要，它使原始请求中的数据提交失效
-				// 而重新请求服务器要求弹出一个网页，显示错误信息（标识一个错误发生）
-				excelRequest.ShowPage(578, 252);	// 请注意：这里不能使用Response.Redirect，这是由于IE的一个BUG引起	
+					MyCommand.Transaction.Commit();
+					// 反馈请求结果
+					excelRequest.ReturnOK();
+				} else
+					// excelRequest.ShowPage很重要，它使原始请求中的数据提交失效
+					// 而重新请求服务器要求弹出一个网页，显示错误信息（标识一个错误发生）
+					excelRequest.ShowPage(578, 252);	// 请注意：这里不能使用Response.Redirect，这是由于IE的一个BUG引起	
 	
-			MyConnection.Close();
+			} finally{
+				MyConnection.Close();
+			}
 
 			// 获得BaseURL
 			string BaseScriptFileName="saveorder.aspx";

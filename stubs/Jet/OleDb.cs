@@ -28,8 +28,25 @@ namespace System.Data.OleDb{
 			}
 		}
 
+		public OleDbTransaction BeginTransaction(){
+			return new OleDbTransaction(Sqlite.BeginTransaction());
+		}
+
 		public void Close(){
 			Sqlite.Close();
+		}
+	}
+
+	// 连接关闭时未提交的事务回滚
+	public class OleDbTransaction{
+		internal SqliteTransaction Sqlite;
+
+		internal OleDbTransaction(SqliteTransaction transaction){
+			Sqlite = transaction;
+		}
+
+		public void Commit(){
+			Sqlite.Commit();
 		}
 	}
 
@@ -62,6 +79,7 @@ namespace System.Data.OleDb{
 
 	public class OleDbCommand{
 		public OleDbConnection Connection{ get; set; }
+		public OleDbTransaction Transaction{ get; set; }
 		public CommandType CommandType{ get; set; }
 		public string CommandText{ get; set; }
 		public OleDbParameterCollection Parameters{ get; } = new OleDbParameterCollection();
@@ -73,9 +91,10 @@ namespace System.Data.OleDb{
 			Connection = connection;
 		}
 
-		// Jet 的 delete * from 在 SQLite 中写作 delete from
+		// Jet 的 delete * from 在 SQLite 中写作 delete from，@@IDENTITY（本连接最后插入的编号）写作 last_insert_rowid()
 		SqliteCommand ToSqlite(){
-			SqliteCommand command = new SqliteCommand(Regex.Replace(CommandText, @"delete\s+\*\s+from", "delete from", RegexOptions.IgnoreCase), Connection.Sqlite);
+			string sql = Regex.Replace(CommandText, @"delete\s+\*\s+from", "delete from", RegexOptions.IgnoreCase);
+			SqliteCommand command = new SqliteCommand(Regex.Replace(sql, "@@IDENTITY", "last_insert_rowid()", RegexOptions.IgnoreCase), Connection.Sqlite);
 			foreach(OleDbParameter parameter in Parameters)
 				command.Parameters.Add(new SqliteParameter{ Value = parameter.Converted() });
 			return command;
