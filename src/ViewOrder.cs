@@ -39,25 +39,25 @@ namespace soaexcel
                 + "Data Source="
                 + Server.MapPath("demodata/soademo.mdb");
 
-				string sQueryString = "select * from OrderMaster where ID=?";
+				string sSQL = "select * from OrderMaster where ID=?";
 
 				System.Data.OleDb.OleDbConnection cOleDbConnection = new System.Data.OleDb.OleDbConnection( sConnectionString );
-				System.Data.OleDb.OleDbCommand cOleDbCommand = new System.Data.OleDb.OleDbCommand(sQueryString, cOleDbConnection);
+				System.Data.OleDb.OleDbCommand cOleDbCommand = new System.Data.OleDb.OleDbCommand(sSQL, cOleDbConnection);
 				// int.Parse throws on a non-numeric ID before any connection is opened.
 				cOleDbCommand.Parameters.Add("ID", System.Data.OleDb.OleDbType.Integer).Value = int.Parse(sID);
 				cOleDbConnection.Open();
 				cOleDbCommand.CommandType = System.Data.CommandType.Text; 
 				System.Data.OleDb.OleDbDataReader cOleDbDataReader = cOleDbCommand.ExecuteReader();
-				string sString;
+				string sDate;
 
-				if(cOleDbDataReader.Read() == true)
+				if(cOleDbDataReader.Read())
 				{
 					cCell = cSheet.OpenCell("D5"); cCell.Value = cOleDbDataReader["CustName"].ToString();
 					cCell = cSheet.OpenCell("D6"); cCell.Value = cOleDbDataReader["CustDistrict"].ToString();
 					cCell = cSheet.OpenCell("I5"); cCell.Value = cOleDbDataReader["OrderNum"].ToString();
-					cCell = cSheet.OpenCell("I6"); sString = cOleDbDataReader["OrderDate"].ToString();
+					cCell = cSheet.OpenCell("I6"); sDate = cOleDbDataReader["OrderDate"].ToString();
 					// Parse throws if OrderDate is null or not a date.
-					sString = System.DateTime.Parse(sString).ToString("yyyy年MM月dd日"); cCell.Value = sString;
+					sDate = System.DateTime.Parse(sDate).ToString("yyyy年MM月dd日"); cCell.Value = sDate;
 					cCell = cSheet.OpenCell("H18"); cCell.Value = cOleDbDataReader["SalesName"].ToString();
 					cCell = cSheet.OpenCell("D18"); cCell.Value = cOleDbDataReader["MakerName"].ToString();
 				}
@@ -70,15 +70,15 @@ namespace soaexcel
 
 				cOleDbDataReader.Close();
 
-				sQueryString = "select  * from OrderDetail"
+				sSQL = "select  * from OrderDetail"
 					+ " where  OrderID =?";		// 条件子句
 				// The command is reused with its parameter still bound, so this "?" gets the same
 				// order ID as the header query.
-				cOleDbCommand.CommandText = sQueryString;
+				cOleDbCommand.CommandText = sSQL;
 
 				cOleDbDataReader = cOleDbCommand.ExecuteReader();
 				int iCount = 0;
-				while(cOleDbDataReader.Read() == true)
+				while(cOleDbDataReader.Read())
 				{
 					// Detail lines start at row 9 and go one row down per record: the third record
 					// lands in C11 to H11.
