@@ -36,7 +36,7 @@ namespace SOACSharp{
 			IExcelReqSheet excelReqSheet = excelRequest.OpenSheet("销售订单");
 			IExcelReqCell excelReqCell = excelReqSheet.OpenCell("I5");
 			string OrderNum=excelReqCell.Value;
-			string OrderDate=System.DateTime.Now.ToString();;
+			string OrderDate=System.DateTime.Now.ToString();
 			
 			excelReqCell = excelReqSheet.OpenCell("D5");
 			string CustName=excelReqCell.Value;
@@ -77,7 +77,7 @@ namespace SOACSharp{
 					myReader=MyCommand.ExecuteReader();
 					string ID="1";
 					if(myReader.Read())
-						ID=((int)myReader[0]).ToString();
+						ID=myReader[0].ToString();
 					myReader.Close();
 			
 					// 添加明细记录
